@@ -1,0 +1,42 @@
+using GrapeCity.Forguncy.CellTypes;
+using GrapeCity.Forguncy.Plugin;
+using System;
+using System.Windows;
+using System.Windows.Input;
+
+namespace Forguncy.CustomMenu
+{
+    public class TreeStyleEditorSettingsCommand : ICommand
+    {
+        public event EventHandler CanExecuteChanged;
+        protected virtual void OnCanExecuteChanged(EventArgs e)
+        {
+            CanExecuteChanged?.Invoke(this, e);
+        }
+        public bool CanExecute(object parameter)
+        {
+            return true;
+        }
+
+        public void Execute(object parameter)
+        {
+            var dataContext = parameter as IEditorSettingsDataContext;
+            var dia = new MainWindow();
+            dia.Title = Properties.Resources.TreeCellType_TreeStyleEditor_DialogTitle;
+            var view = new TreeStyleEditor();
+
+            // A missing context or a value of another type gives null, which the view model
+            // ignores.
+            var value = dataContext?.Value as LevelStyle;
+
+            view.ViewModel.Model = value;
+            dia.DialogControl = view;
+            dia.SizeToContent = SizeToContent.WidthAndHeight;
+            // Writes back only on confirmation, and only when there is a context to write into.
+            if (dia.ShowDialog() == true && dataContext != null)
+            {
+                dataContext.Value = view.ViewModel.Model;
+            }
+        }
+    }
+}
