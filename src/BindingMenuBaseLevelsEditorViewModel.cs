@@ -55,7 +55,7 @@ namespace Forguncy.CustomMenu
             {
                 // Columns that the current editor kind does not use are written as null, so the
                 // icon column is saved for every kind except mobile menus, the selected icon
-                // column only for icon menus, and the expand column only for menu data.
+                // column only for icon menus, and the expand column only for the desktop menu.
                 var result = new BindingMenuBaseLevelInfo()
                 {
                     ListViewName = menuBaseViewModel.ListViewName,
@@ -66,7 +66,7 @@ namespace Forguncy.CustomMenu
                     SelectedIconColumn = this.EditorKind == EditorKind.IconMenu ? menuBaseViewModel.SelectedIconColumn:null,
                     LevelName = menuBaseViewModel.LevelName,
                     NotificationInfoColumn = menuBaseViewModel.NotifycationColumn,
-                    IsExpandColumn = this.EditorKind == EditorKind.MenuData ? menuBaseViewModel.IsExpandColumn:null,
+                    IsExpandColumn = this.EditorKind == EditorKind.Menu ? menuBaseViewModel.IsExpandColumn:null,
                     MasterListViewReletedColumn = menuBaseViewModel.MasterReletedColumn
                 };
                 var subResult = ConvertItemsInfo(menuBaseViewModel.ChildBindingLevels);

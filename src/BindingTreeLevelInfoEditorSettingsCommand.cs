@@ -1,7 +1,6 @@
 using GrapeCity.Forguncy.CellTypes;
 using GrapeCity.Forguncy.Plugin;
 using Forguncy.CustomMenu.Controls;
-using Forguncy.CustomMenu.ViewModel;
 
 namespace Forguncy.CustomMenu
 {

@@ -1,7 +1,6 @@
 using GrapeCity.Forguncy.CellTypes;
 using GrapeCity.Forguncy.Commands;
 using GrapeCity.Forguncy.Plugin;
-using GrapeCity.Forguncy.ServerApi;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -47,6 +47,16 @@ namespace Forguncy.CustomMenu
         }
     }
 
+    public class ResourcesCategoryAttribute : System.ComponentModel.CategoryAttribute
+    {
+        public ResourcesCategoryAttribute(string category) : base(category) { }
+
+        protected override string GetLocalizedString(string value)
+        {
+            return Properties.Resources.ResourceManager.GetString(value);
+        }
+    }
+
     public class ForguncyMenuCellTypeStyleTemplateSupportAttribute : StyleTemplateSupportAttributeBase
     {
         /// <summary>

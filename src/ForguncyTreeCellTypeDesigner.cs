@@ -69,7 +69,7 @@ namespace Forguncy.CustomMenu
                         this.TableDataCacheForPreview.Clear();
                         this.AddTableCache(this.CellType.BindingTreeLevelInfo, drawingHelper);
                     }
-                    if (this.CellType.TreeBindingMode == TreeBindingMode.FixedAsTreeHierarchyLevels)
+                    if (this.CellType.TreeBindingMode == TreeBindingMode.FixLevelMode)
                     {
                         items = this.GetItemsInfoForBindingInFixLevelMode(this.CellType.BindingTreeLevelInfo, null, "");
                     }

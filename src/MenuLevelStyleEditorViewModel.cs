@@ -1,5 +1,4 @@
 using CommonUtilities;
-using CustomMenu.Mobile.Web;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -72,9 +71,9 @@ namespace Forguncy.CustomMenu
         {
             get
             {
-                // The icon style selector is shown only for the mobile menu and the Forguncy menu
+                // The icon style selector is shown only for the mobile menu and the desktop menu
                 // kinds; every other kind hides it.
-                if (_editorKind == EditorKind.MobileMenu || _editorKind == EditorKind.Forguncy)
+                if (_editorKind == EditorKind.MobileMenu || _editorKind == EditorKind.Menu)
                 {
                     return Visibility.Visible;
                 }

@@ -107,8 +107,8 @@ namespace Forguncy.CustomMenu
         {
             get
             {
-                // Despite its name, this is true only for the Forguncy kind.
-                return _editorKind == EditorKind.Forguncy ? true : false;
+                // Despite its name, this is true only for the desktop menu kind.
+                return _editorKind == EditorKind.Menu ? true : false;
             }
         }
 
@@ -131,7 +131,7 @@ namespace Forguncy.CustomMenu
         {
             get
             {
-                return _editorKind != EditorKind.Forguncy ? Visibility.Visible : Visibility.Collapsed;
+                return _editorKind != EditorKind.Menu ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
@@ -154,7 +154,7 @@ namespace Forguncy.CustomMenu
         {
             get
             {
-                return _editorKind == EditorKind.Forguncy ? Visibility.Visible : Visibility.Collapsed;
+                return _editorKind == EditorKind.Menu ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
@@ -162,7 +162,7 @@ namespace Forguncy.CustomMenu
         {
             get
             {
-                return _editorKind == EditorKind.Forguncy || _editorKind == EditorKind.MobileMenu ? Visibility.Visible : Visibility.Collapsed;
+                return _editorKind == EditorKind.Menu || _editorKind == EditorKind.MobileMenu ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 

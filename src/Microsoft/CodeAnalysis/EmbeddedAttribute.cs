@@ -1,5 +1,6 @@
 [assembly: System.Runtime.InteropServices.ComVisible(false)]
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Forguncy.CustomMenu.Utils")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Forguncy.CustomMenu.Tests")]
 
 namespace Microsoft.CodeAnalysis
 {
