@@ -21,7 +21,8 @@ namespace CommonUtilities
 
     /// <summary>
     /// The host's JSON: type names where the declared type differs, ShouldSerialize methods and
-    /// DefaultValue honoured, [SaveJsonIgnore] properties left out.
+    /// DefaultValue honoured, [SaveJsonIgnore] properties left out, and a settable property loaded
+    /// through its setter.
     /// </summary>
     public static class JsonUtilities
     {
@@ -47,6 +48,10 @@ namespace CommonUtilities
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
                 var property = base.CreateProperty(member, memberSerialization);
+                if (property.Writable)
+                {
+                    property.ObjectCreationHandling = ObjectCreationHandling.Replace;
+                }
                 if (member.IsDefined(typeof(SaveJsonIgnoreAttribute), true))
                 {
                     property.Ignored = true;
