@@ -44,6 +44,8 @@ namespace Forguncy.CustomMenu
                 {
                     _selectedBindingLevel = value;
                     this.OnPropertyChanged("SelectedBindingLevel");
+                    // The level pane shows CurrentBindingLevel, which follows the selection.
+                    this.OnPropertyChanged("CurrentBindingLevel");
                 }
             }
         }
