@@ -3,7 +3,6 @@
 // by the designer program, so they stay interfaces here.
 using System;
 using System.Collections.Generic;
-using System.Windows;
 using GrapeCity.Forguncy.Commands;
 
 namespace GrapeCity.Forguncy.CellTypes
@@ -35,9 +34,9 @@ namespace GrapeCity.Forguncy.CellTypes
 
         ISortConditionWindow GetSortConditionWindow(object sortCondition, string tableName);
 
-        void HideParentDialog(FrameworkElement child);
+        void HideParentDialog(object child);
 
-        void ShowParentDialog(FrameworkElement child);
+        void ShowParentDialog(object child);
     }
 
     public enum AuthenticationMode
