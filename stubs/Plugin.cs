@@ -1,6 +1,7 @@
 // Stand-in for the designer program's plug-in SDK (namespace GrapeCity.Forguncy.Plugin): only the
 // members that the plug-in calls. What the designer program hands in (cell info, drawing helper,
-// editor data context, file-upload context) stays an interface here.
+// editor data context, file-upload context) stays an interface here. CellReference stands in for
+// the host's cell references on a page, and FolderFileUploadContext for the host's upload folders.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
