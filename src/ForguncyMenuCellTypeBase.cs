@@ -496,8 +496,8 @@ namespace Forguncy.CustomMenu
         {
             foreach (ItemInfo item in items)
             {
-                // Sub-items are only visited under old-path parents, so old-path icons below a
-                // non-old-path item are not listed.
+                // Sub-items are visited under every item, so old-path icons below a non-old-path
+                // item are listed too.
                 if (item.IsOldMenuPath)
                 {
                     if (!string.IsNullOrEmpty(item.IconPath))
@@ -508,10 +508,10 @@ namespace Forguncy.CustomMenu
                     {
                         yield return item.SelectedIconPath;
                     }
-                    foreach (var path in EnumAllOldIconPaths(item.SubItems))
-                    {
-                        yield return path;
-                    }
+                }
+                foreach (var path in EnumAllOldIconPaths(item.SubItems))
+                {
+                    yield return path;
                 }
 
             }

@@ -149,7 +149,7 @@ namespace Forguncy.CustomMenu
             }
 
             var container = drawingHelper.CreateStylePreviewControl(partStyleUnit);
-            Control control = container as Control;
+            FrameworkElement control = container as FrameworkElement;
             
             var grid = new Grid();
             container.Child = grid;
@@ -198,10 +198,14 @@ namespace Forguncy.CustomMenu
                 }
                 // Icon height is capped at the grid height.
                 iconHeight = iconHeight > gridHeight ? gridHeight : iconHeight;
-                iconImage.Width = iconWidth;
-                iconImage.Height = iconHeight;
-                grid.Children.Add(iconImage);
-                Grid.SetColumn(iconImage, 1);
+                // An icon that could not be loaded is skipped.
+                if (iconImage != null)
+                {
+                    iconImage.Width = iconWidth;
+                    iconImage.Height = iconHeight;
+                    grid.Children.Add(iconImage);
+                    Grid.SetColumn(iconImage, 1);
+                }
             }
 
             TextBlock textBlock = new TextBlock();

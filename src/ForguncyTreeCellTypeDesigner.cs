@@ -129,12 +129,12 @@ namespace Forguncy.CustomMenu
                 {
                     var itemStyle = selectedItem == item ? style.NormalStyle.CombineStyle(style.SelectedStyle) : style.NormalStyle;
                     var itemBorder = drawingHelper.CreateStylePreviewControl(itemStyle);
-                    Control itemControl = itemBorder as Control;
+                    FrameworkElement itemControl = itemBorder as FrameworkElement;
                     itemBorder.Child = textBlock;
                     itemControl.Margin = new Thickness(1);
                     // The inner margin adds each border's width so the text is not drawn under the
                     // border; with a 2px top border the top margin is 3.
-                    textBlock.Margin = new Thickness(3,
+                    textBlock.Margin = new Thickness(GetBorderWidth(itemStyle.BorderLeftString) + 3,
                         GetBorderWidth(itemStyle.BorderTopString) + 1,
                         GetBorderWidth(itemStyle.BorderRightString) + 3,
                         GetBorderWidth(itemStyle.BorderBottomString) + 1);
@@ -248,7 +248,7 @@ namespace Forguncy.CustomMenu
             {
                 if (string.IsNullOrEmpty(bindingTreeLevelInfo.TableName)
                     || string.IsNullOrEmpty(bindingTreeLevelInfo.MasterTableReletedColumn)
-                    || (string.IsNullOrEmpty(bindingTreeLevelInfo.NameColumn) && string.IsNullOrEmpty(bindingTreeLevelInfo.ValueColumn))
+                    || string.IsNullOrEmpty(bindingTreeLevelInfo.NameColumn) || string.IsNullOrEmpty(bindingTreeLevelInfo.ValueColumn)
                 )
                 {
                     return null;

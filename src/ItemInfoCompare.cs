@@ -10,7 +10,7 @@ public class ItemInfoCompare : IEqualityComparer<ItemInfo>
     /// </summary>
     public bool Equals(ItemInfo x, ItemInfo y)
     {
-        return x.Value == y.Value;
+        return object.Equals(x.Value, y.Value);
     }
 
     public int GetHashCode(ItemInfo obj)

@@ -197,7 +197,7 @@ namespace Forguncy.CustomMenu
                         // following this one keeps following it. A level the user changed on its
                         // own is left alone. Setting the next level's property runs its own
                         // setter, so the change can continue further down.
-                        if (string.IsNullOrEmpty(nextLevelStyle.BackColor.Value) || nextLevelStyle.BackColor.Value == _backColor.Value)
+                        if (string.IsNullOrEmpty(nextLevelStyle.BackColor.Value) || nextLevelStyle.BackColor.Value == BackColor.Value)
                         {
                             nextLevelStyle.BackColor = value;
                         }
@@ -228,7 +228,7 @@ namespace Forguncy.CustomMenu
                     if (_levelIndex < _owner.MenuLevelsStyle.Count - 1)
                     {
                         var nextLevelStyle = _owner.MenuLevelsStyle[this._levelIndex + 1];
-                        if (string.IsNullOrEmpty(nextLevelStyle.ForeColor.Value) || nextLevelStyle.ForeColor.Value == _foreColor.Value)
+                        if (string.IsNullOrEmpty(nextLevelStyle.ForeColor.Value) || nextLevelStyle.ForeColor.Value == ForeColor.Value)
                         {
                             nextLevelStyle.ForeColor = value;
                         }
@@ -257,7 +257,7 @@ namespace Forguncy.CustomMenu
                     if (_levelIndex < _owner.MenuLevelsStyle.Count - 1)
                     {
                         var nextLevelStyle = _owner.MenuLevelsStyle[this._levelIndex + 1];
-                        if (string.IsNullOrEmpty(nextLevelStyle.SelectedBackColor.Value) || nextLevelStyle.SelectedBackColor.Value == _selectedBackColor.Value)
+                        if (string.IsNullOrEmpty(nextLevelStyle.SelectedBackColor.Value) || nextLevelStyle.SelectedBackColor.Value == SelectedBackColor.Value)
                         {
                             nextLevelStyle.SelectedBackColor = value;
                         }
@@ -286,7 +286,7 @@ namespace Forguncy.CustomMenu
                     if (_levelIndex < _owner.MenuLevelsStyle.Count - 1)
                     {
                         var nextLevelStyle = _owner.MenuLevelsStyle[this._levelIndex + 1];
-                        if (string.IsNullOrEmpty(nextLevelStyle.SelectedForeColor.Value) || nextLevelStyle.SelectedForeColor.Value == _selectedForeColor.Value)
+                        if (string.IsNullOrEmpty(nextLevelStyle.SelectedForeColor.Value) || nextLevelStyle.SelectedForeColor.Value == SelectedForeColor.Value)
                         {
                             nextLevelStyle.SelectedForeColor = value;
                         }
@@ -315,7 +315,7 @@ namespace Forguncy.CustomMenu
                     if (_levelIndex < _owner.MenuLevelsStyle.Count - 1)
                     {
                         var nextLevelStyle = _owner.MenuLevelsStyle[this._levelIndex + 1];
-                        if (string.IsNullOrEmpty(nextLevelStyle.HoverBackColor.Value) || nextLevelStyle.HoverBackColor.Value == _hoverBackColor.Value)
+                        if (string.IsNullOrEmpty(nextLevelStyle.HoverBackColor.Value) || nextLevelStyle.HoverBackColor.Value == HoverBackColor.Value)
                         {
                             nextLevelStyle.HoverBackColor = value;
                         }
@@ -344,7 +344,7 @@ namespace Forguncy.CustomMenu
                     if (_levelIndex < _owner.MenuLevelsStyle.Count - 1)
                     {
                         var nextLevelStyle = _owner.MenuLevelsStyle[this._levelIndex + 1];
-                        if (string.IsNullOrEmpty(nextLevelStyle.HoverForeColor.Value) || nextLevelStyle.HoverForeColor.Value == _hoverForeColor.Value)
+                        if (string.IsNullOrEmpty(nextLevelStyle.HoverForeColor.Value) || nextLevelStyle.HoverForeColor.Value == HoverForeColor.Value)
                         {
                             nextLevelStyle.HoverForeColor = value;
                         }

@@ -200,6 +200,8 @@ namespace GrapeCity.Forguncy.CellTypes
     {
         public string Background { get; set; }
 
+        public string BorderLeftString { get; set; }
+
         public string BorderTopString { get; set; }
 
         public string BorderRightString { get; set; }
@@ -214,6 +216,7 @@ namespace GrapeCity.Forguncy.CellTypes
             return new PartStyleUnit
             {
                 Background = other?.Background ?? Background,
+                BorderLeftString = other?.BorderLeftString ?? BorderLeftString,
                 BorderTopString = other?.BorderTopString ?? BorderTopString,
                 BorderRightString = other?.BorderRightString ?? BorderRightString,
                 BorderBottomString = other?.BorderBottomString ?? BorderBottomString

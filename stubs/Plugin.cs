@@ -487,7 +487,7 @@ namespace GrapeCity.Forguncy.Plugin
 
     /// <summary>
     /// The host's preview control for a template part style; the host's implementation is a
-    /// Control.
+    /// FrameworkElement.
     /// </summary>
     public interface IStylePreviewControl
     {

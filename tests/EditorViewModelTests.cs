@@ -76,6 +76,12 @@ namespace Forguncy.CustomMenu.Tests
 
             levels[2].Width = -5;
             Assert.Null(levels[2].Width);
+
+            var padded = new MenuLevelStyleEditorViewModel(2, EditorKind.Menu);
+            padded.Model = new List<LevelStyle>();
+            padded.MenuLevelsStyle[1].BackColor = new ColorViewModel("red");
+            padded.MenuLevelsStyle[0].BackColor = new ColorViewModel("blue");
+            Assert.Equal(new[] { "blue", "red" }, padded.MenuLevelsStyle.Select(l => l.BackColor.Value));
         }
 
         [Fact]

@@ -244,7 +244,7 @@ namespace Forguncy.CustomMenu.Tests
 
             var saved = menu.GetUploadFileInfosWhenSaveFile(context);
             Assert.Equal(System.IO.Path.Combine("/document", "UploadFiles", "ForguncyCustomMenu", "IconImages"), saved.UploadFileFolder);
-            Assert.Equal(new[] { "old.png", "old-selected.png", "old-child.png" }, saved.AllUsedUploadFilePaths);
+            Assert.Equal(new[] { "old.png", "old-selected.png", "old-child.png", "hidden.png" }, saved.AllUsedUploadFilePaths);
 
             var copies = menu.GetAllFileSourceAndTargetPathsWhenImportForguncyFile(context);
             Assert.Equal(new[] { "old.png", "old-child.png", "up.png", "up-selected.png", "hidden.png" }, copies.Select(c => c.SourceFileName));
@@ -252,6 +252,13 @@ namespace Forguncy.CustomMenu.Tests
             Assert.Equal(System.IO.Path.Combine("/document", "UploadFiles", "ForguncyCustomMenu", "IconImages"), copies[0].TargetFileFolder);
             Assert.Equal(System.IO.Path.Combine("/imported", "UploadFiles", "Images"), copies[2].SourceFileFolder);
             Assert.Equal(System.IO.Path.Combine("/document", "UploadFiles", "Images"), copies[3].TargetFileFolder);
+        }
+
+        [Fact]
+        public void ItemsWithEqualValuesCompareAsTheSameItem()
+        {
+            var items = new[] { new ItemInfo { Text = "A", Value = 1 }, new ItemInfo { Text = "B", Value = 1 } };
+            Assert.Single(items.Distinct(new ItemInfoCompare()));
         }
 
         [Fact]

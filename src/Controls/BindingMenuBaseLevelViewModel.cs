@@ -39,6 +39,7 @@ namespace Forguncy.CustomMenu.Controls
                     if (string.IsNullOrEmpty(ListViewName))
                     {
                         _bindingListViewRequiredColList = new List<string>() { "" };
+                        return _bindingListViewRequiredColList;
                     }
 
                     // Each list view is identified by the ListViewName of its first template cell,
@@ -46,9 +47,6 @@ namespace Forguncy.CustomMenu.Controls
                     var selectedListViewInfo = BuilderContext.EnumAllListViewInfos(BuilderContext.PageName)
                         .FirstOrDefault(l => l.EnumAllTemplateCells().First().ListViewInfo.ListViewName == ListViewName);
 
-
-                    // This assignment always runs, so the placeholder set for an empty name is
-                    // replaced with the lookup result.
                     _bindingListViewRequiredColList = selectedListViewInfo?.GetAllColumnNames() ??
                                                       new List<string>();
                 }
