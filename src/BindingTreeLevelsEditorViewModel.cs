@@ -107,17 +107,17 @@ namespace Forguncy.CustomMenu
 
         private BindingTreeLevelInfo ConvertItemsInfo(ObservableCollection<BindingLevelViewModel> levelsViewModel)
         {
-            if (levelsViewModel.FirstOrDefault() is BindingTreeLevelViewModel BindingTreeLevelViewModel)
+            if (levelsViewModel.FirstOrDefault() is BindingTreeLevelViewModel treeLevelViewModel)
             {
                 var result = new BindingTreeLevelInfo()
                 {
-                    TableName = BindingTreeLevelViewModel.TableName,
-                    ValueColumn = BindingTreeLevelViewModel.ValueColumn,
-                    NameColumn = BindingTreeLevelViewModel.NameColumn,
-                    LevelName = BindingTreeLevelViewModel.LevelName,
-                    MasterTableReletedColumn = BindingTreeLevelViewModel.MasterReletedColumn,
-                    QueryCondition = BindingTreeLevelViewModel.QueryCondition,
-                    SortCondition = BindingTreeLevelViewModel.SortCondition
+                    TableName = treeLevelViewModel.TableName,
+                    ValueColumn = treeLevelViewModel.ValueColumn,
+                    NameColumn = treeLevelViewModel.NameColumn,
+                    LevelName = treeLevelViewModel.LevelName,
+                    MasterTableReletedColumn = treeLevelViewModel.MasterReletedColumn,
+                    QueryCondition = treeLevelViewModel.QueryCondition,
+                    SortCondition = treeLevelViewModel.SortCondition
                 };
 
                 // Dynamic mode saves only the first level, because the levels refer to themselves;
@@ -127,7 +127,7 @@ namespace Forguncy.CustomMenu
                     return result;
                 }
 
-                var subResult = ConvertItemsInfo(BindingTreeLevelViewModel.ChildBindingLevels);
+                var subResult = ConvertItemsInfo(treeLevelViewModel.ChildBindingLevels);
                 result.SubBindingTreeLevelInfo = subResult;
                 return result;
             }

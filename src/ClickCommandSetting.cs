@@ -95,17 +95,17 @@ namespace Forguncy.CustomMenu
         {
             // Each target that refers to a cell yields that cell, in value, name, level order, so
             // the cell is generated even if nothing else uses it.
-            if (ValueTo is IFormulaReferObject referObject1)
+            if (ValueTo is IFormulaReferObject valueReferObject)
             {
-                yield return referObject1.GetGenerateCellInfo();
+                yield return valueReferObject.GetGenerateCellInfo();
             }
-            if (NameTo is IFormulaReferObject referObject2)
+            if (NameTo is IFormulaReferObject nameReferObject)
             {
-                yield return referObject2.GetGenerateCellInfo();
+                yield return nameReferObject.GetGenerateCellInfo();
             }
-            if (LevelTo is IFormulaReferObject referObject3)
+            if (LevelTo is IFormulaReferObject levelReferObject)
             {
-                yield return referObject3.GetGenerateCellInfo();
+                yield return levelReferObject.GetGenerateCellInfo();
             }
         }
 
@@ -150,13 +150,13 @@ namespace Forguncy.CustomMenu
             };
         }
 
-        public void AddDocProperties(List<Tuple<string, object>> dict, string location)
+        public void AddDocProperties(List<Tuple<string, object>> docProperties, string location)
         {
             // Keys take the form "<location>-<Node_Value>", and likewise for name and level. Null
             // targets are still added.
-            dict.Add(new Tuple<string, object>(location + "-" + Properties.Resources.Node_Value, ValueTo));
-            dict.Add(new Tuple<string, object>(location + "-" + Properties.Resources.Node_Name, NameTo));
-            dict.Add(new Tuple<string, object>(location + "-" + Properties.Resources.Node_LevelIndex, LevelTo));
+            docProperties.Add(new Tuple<string, object>(location + "-" + Properties.Resources.Node_Value, ValueTo));
+            docProperties.Add(new Tuple<string, object>(location + "-" + Properties.Resources.Node_Name, NameTo));
+            docProperties.Add(new Tuple<string, object>(location + "-" + Properties.Resources.Node_LevelIndex, LevelTo));
         }
     }
 }

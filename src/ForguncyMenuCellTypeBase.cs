@@ -225,7 +225,7 @@ namespace Forguncy.CustomMenu
         {
             get
             {
-                UIPermission uiPermissionRoot = new UIPermission { Scope = UIPermissionScope.Items, Enabled = true, Ignore = true, AllowRoles = new List<string> { DefaultRoleManager.FGC_Anonymous }, Children = GetSubUIPermisison(Items) };
+                UIPermission uiPermissionRoot = new UIPermission { Scope = UIPermissionScope.Items, Enabled = true, Ignore = true, AllowRoles = new List<string> { DefaultRoleManager.FGC_Anonymous }, Children = GetSubUIPermission(Items) };
                 return new List<UIPermission> { uiPermissionRoot };
             }
             set
@@ -272,7 +272,7 @@ namespace Forguncy.CustomMenu
             }
         }
 
-        private List<SubUIPermission> GetSubUIPermisison(List<ItemInfo> items)
+        private List<SubUIPermission> GetSubUIPermission(List<ItemInfo> items)
         {
             List<SubUIPermission> subUiPermissions = new List<SubUIPermission>();
             foreach (ItemInfo item in items)
@@ -282,7 +282,7 @@ namespace Forguncy.CustomMenu
                 SubUIPermission subUiPermission = new SubUIPermission() { Name = item.Text, AllowRoles = item.CanVisitRoleList.Select(r => r).ToList() };
                 if (item.SubItems.Any())
                 {
-                    subUiPermission.Children = GetSubUIPermisison(item.SubItems);
+                    subUiPermission.Children = GetSubUIPermission(item.SubItems);
                 }
                 subUiPermissions.Add(subUiPermission);
             }
@@ -390,16 +390,16 @@ namespace Forguncy.CustomMenu
             {
                 return 0;
             }
-            int maxDeepth = 0;
+            int maxDepth = 0;
             foreach (ItemInfo item in items)
             {
-                var deth = GetItemsDepth(item.SubItems);
-                if (deth > maxDeepth)
+                var depth = GetItemsDepth(item.SubItems);
+                if (depth > maxDepth)
                 {
-                    maxDeepth = deth;
+                    maxDepth = depth;
                 }
             }
-            return maxDeepth + 1;
+            return maxDepth + 1;
         }
 
         public ForguncyDisabledSettings GetDisabledPropertySettings(ForguncyPageKind pageType)
@@ -546,9 +546,9 @@ namespace Forguncy.CustomMenu
                     yield return new LocatedObject<object>(item.Notification, subLocation);
                 }
 
-                foreach (var father in GetFormulaReferObjects(item.SubItems, subLocation))
+                foreach (var referObject in GetFormulaReferObjects(item.SubItems, subLocation))
                 {
-                    yield return father;
+                    yield return referObject;
                 }
             }
         }

@@ -143,8 +143,8 @@ namespace Forguncy.CustomMenu
                 // style.
                 if (item.IsDefaultItem)
                 {
-                    var partStyleUnit0 = cellInfo.StyleTemplateInfo["LEVEL" + levelIndex.ToString()].SelectedStyle;
-                    partStyleUnit = partStyleUnit.CombineStyle(partStyleUnit0);
+                    var selectedPartStyleUnit = cellInfo.StyleTemplateInfo["LEVEL" + levelIndex.ToString()].SelectedStyle;
+                    partStyleUnit = partStyleUnit.CombineStyle(selectedPartStyleUnit);
                 }
             }
 
@@ -355,10 +355,10 @@ namespace Forguncy.CustomMenu
             controlGrid.VerticalAlignment = VerticalAlignment.Top;
 
             int colIndex = 0;
-            LevelStyle frontedLevelStyle = null;
+            LevelStyle firstLevelStyle = null;
             if (CellType.MenuLevelsStyle.Count > 0)
             {
-                frontedLevelStyle = CellType.MenuLevelsStyle[0];
+                firstLevelStyle = CellType.MenuLevelsStyle[0];
             }
 
             for (int i = 0; i < items.Count; i++)
@@ -366,11 +366,11 @@ namespace Forguncy.CustomMenu
                 ColumnDefinition colDef;
                 // A non-zero level-0 Width gives each column that many pixels; otherwise columns
                 // share the width equally.
-                if (frontedLevelStyle != null && frontedLevelStyle.Width != null && frontedLevelStyle.Width != 0)
+                if (firstLevelStyle != null && firstLevelStyle.Width != null && firstLevelStyle.Width != 0)
                 {
                     colDef = new ColumnDefinition()
                     {
-                        Width = new GridLength(frontedLevelStyle.Width.Value, GridUnitType.Pixel)
+                        Width = new GridLength(firstLevelStyle.Width.Value, GridUnitType.Pixel)
                     };
                 }
                 else
@@ -388,7 +388,7 @@ namespace Forguncy.CustomMenu
             {
                 // Horizontal only draws top-level items, with level-0 styling and the small fixed
                 // indent.
-                var control = GetSingleMenuItemControl(cellInfo, item, 0, drawingHelper, frontedLevelStyle, true);
+                var control = GetSingleMenuItemControl(cellInfo, item, 0, drawingHelper, firstLevelStyle, true);
                 controlGrid.Children.Add(control);
                 Grid.SetColumn(control, colIndex++);
             }

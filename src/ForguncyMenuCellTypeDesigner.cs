@@ -129,7 +129,7 @@ namespace Forguncy.CustomMenu
             });
             CellType.MenuLevelsStyle.Add(new LevelStyle()
             {
-                FontSize = ColorHelper.DefaultFontSize__GE_Level2,
+                FontSize = ColorHelper.DefaultFontSize_GE_Level2,
                 Height = ColorHelper.DefaultHeight_GE_Level2,
                 Width = null,
                 IconWidth = ColorHelper.DefaultIconWidthOrHeight_GE_Level2,

@@ -54,12 +54,12 @@ namespace Forguncy.CustomMenu
             }
 
             int colIndex = 0;
-            LevelStyle frontedLevelStyle = null;
+            LevelStyle firstLevelStyle = null;
             // Only the first level style is used, because the bar shows just the top level; an
             // empty style list leaves items with the drawing helper's font only.
             if (CellType.MenuLevelsStyle.Count > 0)
             {
-                frontedLevelStyle = CellType.MenuLevelsStyle[0];
+                firstLevelStyle = CellType.MenuLevelsStyle[0];
             }
             foreach (ItemInfo item in items)
             {
@@ -86,7 +86,7 @@ namespace Forguncy.CustomMenu
 
                 // Runs after the helper font is applied so a level style's font, size and colors
                 // override it.
-                SetLevelStyleForMenuItem(frontedLevelStyle, controlGrid, menuGrid, textBlock, drawingHelper, item.IsDefaultItem);
+                SetLevelStyleForMenuItem(firstLevelStyle, controlGrid, menuGrid, textBlock, drawingHelper, item.IsDefaultItem);
 
                 // A corner triangle in the Auto column marks items that have sub-items; its color
                 // and size are fixed and ignore the level style.

@@ -260,20 +260,20 @@ namespace Forguncy.CustomMenu
                     // Maps each value to its node so that every value gets exactly one node. It
                     // also lets a child that arrives before its parent attach to a parent built on
                     // demand.
-                    var flags = new Dictionary<object, ItemInfo>();
+                    var itemsByValue = new Dictionary<object, ItemInfo>();
                     foreach (var row in tableData)
                     {
                         var id = row[bindingTreeLevelInfo.ValueColumn];
-                        if (id != null && !flags.ContainsKey(id))
+                        if (id != null && !itemsByValue.ContainsKey(id))
                         {
                             var currentItemInfo = new ItemInfo();
                             currentItemInfo.Text = row[bindingTreeLevelInfo.NameColumn]?.ToString();
                             currentItemInfo.Value = id;
-                            flags.Add(id, currentItemInfo);
+                            itemsByValue.Add(id, currentItemInfo);
                             // The parent may not have been read yet. GetParentItemInfo then
                             // searches the rows for it, builds it, and links it to its own
                             // ancestors first.
-                            var parentItem = GetParentItemInfo(bindingTreeLevelInfo, flags, row[bindingTreeLevelInfo.MasterTableReletedColumn], result);
+                            var parentItem = GetParentItemInfo(bindingTreeLevelInfo, itemsByValue, row[bindingTreeLevelInfo.MasterTableReletedColumn], result);
                             // A row whose parent value is null or matches no row becomes a root
                             // node.
                             if (parentItem == null)
@@ -295,15 +295,15 @@ namespace Forguncy.CustomMenu
         /// Returns the node for pID, building it and its ancestors from the cached rows if needed.
         /// A null or unknown pID gives null, which means the node goes at the root.
         /// </summary>
-        private ItemInfo GetParentItemInfo(BindingTreeLevelInfo bindingTreeLevelInfo, Dictionary<object, ItemInfo> flags, object pID, List<ItemInfo> result)
+        private ItemInfo GetParentItemInfo(BindingTreeLevelInfo bindingTreeLevelInfo, Dictionary<object, ItemInfo> itemsByValue, object pID, List<ItemInfo> result)
         {
             if (pID == null)
             {
                 return null;
             }
-            if (flags.ContainsKey(pID))
+            if (itemsByValue.ContainsKey(pID))
             {
-                return flags[pID];
+                return itemsByValue[pID];
             }
 
             var tableData = TableDataCacheForPreview[bindingTreeLevelInfo];
@@ -318,9 +318,9 @@ namespace Forguncy.CustomMenu
                     // The node is registered before recursing into its own parent. A chain of
                     // parents that loops back therefore ends at this entry instead of recursing
                     // forever.
-                    flags.Add(value, itemInfo);
+                    itemsByValue.Add(value, itemInfo);
                     var parentItemPID = item[bindingTreeLevelInfo.MasterTableReletedColumn];
-                    var parentItem = GetParentItemInfo(bindingTreeLevelInfo, flags, parentItemPID, result);
+                    var parentItem = GetParentItemInfo(bindingTreeLevelInfo, itemsByValue, parentItemPID, result);
                     if (parentItem == null)
                     {
                         result.Add(itemInfo);

@@ -311,7 +311,7 @@ namespace Forguncy.CustomMenu
 			}
 		}
 
-		private void RanameTextBox_LostFocus(object sender, RoutedEventArgs e)
+		private void RenameTextBox_LostFocus(object sender, RoutedEventArgs e)
 		{
 			var viewModel = (sender as TextBox).DataContext as NodeViewModel;
 			if (viewModel == null)
@@ -539,10 +539,10 @@ namespace Forguncy.CustomMenu
 					return;
 				}
 
-				NodeViewModel sender2 = (e.OriginalSource as FrameworkElement)?.DataContext as NodeViewModel;
+				NodeViewModel targetNode = (e.OriginalSource as FrameworkElement)?.DataContext as NodeViewModel;
 
 				//这里是不响应拖拽产生的情况
-				if (node == sender2 || sender2 == null || IsChild(node, sender2))
+				if (node == targetNode || targetNode == null || IsChild(node, targetNode))
 				{
 					e.Effects = DragDropEffects.None;
 					e.Handled = true;
@@ -550,7 +550,7 @@ namespace Forguncy.CustomMenu
 				}
 
 				//这里是已经获取到拖拽结果的情况
-				if (sender2 != null)
+				if (targetNode != null)
 				{
 					// The Tag of the hit strip shows the drop position: top or bottom inserts a
 					// sibling, center makes a child. Icon menus cannot nest, so center is refused.
@@ -562,7 +562,7 @@ namespace Forguncy.CustomMenu
 						return;
 					}
 
-					DragPreview(sender2, position);
+					DragPreview(targetNode, position);
 				}
 			}
 		}

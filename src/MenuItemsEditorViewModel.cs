@@ -334,14 +334,14 @@ namespace Forguncy.CustomMenu
             SelectedIcon = selectedIcon ?? new ImageValue();
             // Copies of the starting icons, compared in IsOldIconPath. Both are cloned after the
             // null defaults are applied, so they are never null.
-            _oldIcon = Icon.Clone() as ImageValue;
-            _oldSelectedIcon = SelectedIcon.Clone() as ImageValue;
+            OldIcon = Icon.Clone() as ImageValue;
+            OldSelectedIcon = SelectedIcon.Clone() as ImageValue;
             NotificationInfo.Value = notificationInfo;
 
             RoleAuthorityViewModel = new RoleAuthorityViewModel(roleList, canVisitRoleList, _authenticationMode);
         }
-        public ImageValue _oldIcon { get; set; }
-        public ImageValue _oldSelectedIcon { get; set; }
+        public ImageValue OldIcon { get; set; }
+        public ImageValue OldSelectedIcon { get; set; }
 
         private NodeViewModel _parentViewModel;
         private IEnumerable<string> _allRoleList;
@@ -588,7 +588,7 @@ namespace Forguncy.CustomMenu
         {
             get
             {
-                if (_oldIcon.Name != this.Icon.Name || _oldSelectedIcon.Name != this.SelectedIcon.Name)
+                if (OldIcon.Name != this.Icon.Name || OldSelectedIcon.Name != this.SelectedIcon.Name)
                 {
                     return false;
                 }

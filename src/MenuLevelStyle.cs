@@ -73,7 +73,7 @@ namespace Forguncy.CustomMenu
     {
         public static readonly double DefaultFontSize_Level1 = 17.33;
 
-        public static readonly double DefaultFontSize__GE_Level2 = 16;
+        public static readonly double DefaultFontSize_GE_Level2 = 16;
 
         public static readonly double DefaultHeight_Level1 = 45;
 
@@ -102,7 +102,7 @@ namespace Forguncy.CustomMenu
             }
             else
             {
-                style.FontSize = DefaultFontSize__GE_Level2;
+                style.FontSize = DefaultFontSize_GE_Level2;
                 style.Height = DefaultHeight_GE_Level2;
                 style.Width = null;
                 style.IconWidth = DefaultIconWidthOrHeight_GE_Level2;

@@ -93,7 +93,7 @@ namespace Forguncy.CustomMenu
         {
             get
             {
-                List<LevelStyle> r = new List<LevelStyle>();
+                List<LevelStyle> result = new List<LevelStyle>();
 
                 // Colour getters create an empty ColorViewModel when none is set, so reading
                 // .Value here cannot hit null; an unset colour is written out as null.
@@ -136,10 +136,10 @@ namespace Forguncy.CustomMenu
                         newItem.IconWidth = item.IconWidth.Value;
                     }
 
-                    r.Add(newItem);
+                    result.Add(newItem);
                 }
 
-                return r;
+                return result;
             }
 
             set

@@ -21,8 +21,8 @@ namespace Forguncy.CustomMenu
         public void Execute(object parameter)
         {
             var dataContext = parameter as IEditorSettingsDataContext;
-            var dia = new MainWindow();
-            dia.Title = Properties.Resources.TreeCellType_TreeStyleEditor_DialogTitle;
+            var dialog = new MainWindow();
+            dialog.Title = Properties.Resources.TreeCellType_TreeStyleEditor_DialogTitle;
             var view = new TreeStyleEditor();
 
             // A missing context or a value of another type gives null, which the view model
@@ -30,10 +30,10 @@ namespace Forguncy.CustomMenu
             var value = dataContext?.Value as LevelStyle;
 
             view.ViewModel.Model = value;
-            dia.DialogControl = view;
-            dia.SizeToContent = SizeToContent.WidthAndHeight;
+            dialog.DialogControl = view;
+            dialog.SizeToContent = SizeToContent.WidthAndHeight;
             // Writes back only on confirmation, and only when there is a context to write into.
-            if (dia.ShowDialog() == true && dataContext != null)
+            if (dialog.ShowDialog() == true && dataContext != null)
             {
                 dataContext.Value = view.ViewModel.Model;
             }

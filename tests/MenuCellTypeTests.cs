@@ -85,7 +85,7 @@ namespace Forguncy.CustomMenu.Tests
             // Levels added under a template start without colours too.
             menu.Items = List(Item("A", Item("B", Item("C"))));
             Assert.Null(menu.MenuLevelsStyle[2].BackColor);
-            Assert.Equal(ColorHelper.DefaultFontSize__GE_Level2, menu.MenuLevelsStyle[2].FontSize);
+            Assert.Equal(ColorHelper.DefaultFontSize_GE_Level2, menu.MenuLevelsStyle[2].FontSize);
         }
 
         [Fact]
