@@ -19,12 +19,11 @@ namespace Forguncy.CustomMenu
 
         public override void Execute(object parameter)
         {
-            var param = parameter as IEditorSettingsDataContext;
-            // A missing context or non-matching value gives a null model; on confirm, a null param
-            // would throw when writing back.
-            var interactionValue = param?.Value as BindingMenuBaseLevelInfo;
+            var dataContext = parameter as IEditorSettingsDataContext;
             BindingMenuBaseItemsEditor control = new BindingMenuBaseItemsEditor(BuilderContext, _editorKind);
-            control.ViewModel.Model = interactionValue;
+            // A missing context or non-matching value gives a null model; on confirm, a null
+            // context would throw when writing back.
+            control.ViewModel.Model = dataContext?.Value as BindingMenuBaseLevelInfo;
             MainWindow dialog = new MainWindow
             {
                 Title = Forguncy.CustomMenu.Properties.Resources.MenuCellType_MenuItemsEditor_DialogTitle,
@@ -38,7 +37,7 @@ namespace Forguncy.CustomMenu
             {
                 if (dialog.DialogResult == true)
                 {
-                    param.Value = control.ViewModel.Model;
+                    dataContext.Value = control.ViewModel.Model;
                 }
             };
             dialog.ShowDialog();

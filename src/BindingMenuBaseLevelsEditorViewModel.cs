@@ -69,8 +69,7 @@ namespace Forguncy.CustomMenu
                     IsExpandColumn = this.EditorKind == EditorKind.Menu ? menuBaseViewModel.IsExpandColumn:null,
                     MasterListViewReletedColumn = menuBaseViewModel.MasterReletedColumn
                 };
-                var subResult = ConvertItemsInfo(menuBaseViewModel.ChildBindingLevels);
-                result.SubBindingMenuBaseLevelInfo=subResult;
+                result.SubBindingMenuBaseLevelInfo = ConvertItemsInfo(menuBaseViewModel.ChildBindingLevels);
                 return result;
             }
 

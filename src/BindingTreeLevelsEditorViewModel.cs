@@ -127,8 +127,7 @@ namespace Forguncy.CustomMenu
                     return result;
                 }
 
-                var subResult = ConvertItemsInfo(treeLevelViewModel.ChildBindingLevels);
-                result.SubBindingTreeLevelInfo = subResult;
+                result.SubBindingTreeLevelInfo = ConvertItemsInfo(treeLevelViewModel.ChildBindingLevels);
                 return result;
             }
 

@@ -265,7 +265,7 @@ namespace Forguncy.CustomMenu
                 var roles = subUiPermission.AllowRoles;
                 if (roles != null)
                 {
-                    item.CanVisitRoleList.AddRange(roles.Select(r => r));
+                    item.CanVisitRoleList.AddRange(roles);
                 }
 
                 SetSubUIPermission(item.SubItems, subUiPermission.Children);
@@ -279,7 +279,7 @@ namespace Forguncy.CustomMenu
             {
                 // Roles are copied into a new list so edits to the permission tree do not change
                 // the item's list.
-                SubUIPermission subUiPermission = new SubUIPermission() { Name = item.Text, AllowRoles = item.CanVisitRoleList.Select(r => r).ToList() };
+                SubUIPermission subUiPermission = new SubUIPermission() { Name = item.Text, AllowRoles = item.CanVisitRoleList.ToList() };
                 if (item.SubItems.Any())
                 {
                     subUiPermission.Children = GetSubUIPermission(item.SubItems);

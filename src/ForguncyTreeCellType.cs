@@ -234,8 +234,7 @@ namespace Forguncy.CustomMenu
             }
 
             // With no binding in effect, no table is referenced.
-            List<LocatedObject<TableCheckInfo>> treeInfoList = new List<LocatedObject<TableCheckInfo>>();
-            return treeInfoList;
+            return new List<LocatedObject<TableCheckInfo>>();
         }
         public void RenameTableColumnName(string tableName, string oldName, string newName)
         {

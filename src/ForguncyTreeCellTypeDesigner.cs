@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
 using System.Windows.Media;
 
 namespace Forguncy.CustomMenu
@@ -20,7 +19,7 @@ namespace Forguncy.CustomMenu
         {
             if (property.Name == nameof(ForguncyTreeCellType.BindingTreeLevelInfo))
             {
-                return new HyperlinkEditorSetting((ICommand)new BindingTreeLevelInfoEditorSettingsCommand(builderContext));
+                return new HyperlinkEditorSetting(new BindingTreeLevelInfoEditorSettingsCommand(builderContext));
             }
 
             if (property.Name == nameof(ForguncyTreeCellType.Items))
@@ -104,9 +103,9 @@ namespace Forguncy.CustomMenu
             }
 
             // Without a cell background the tree is transparent so that the cell shows through.
-            if (!Equals(((IStyleInfo)cellInfo).BackgroundStr, null))
+            if (!Equals(cellInfo.BackgroundStr, null))
             {
-                treeControl.Background = drawingHelper.GetBrush(((IStyleInfo)cellInfo).BackgroundStr);
+                treeControl.Background = drawingHelper.GetBrush(cellInfo.BackgroundStr);
             }
             else
             {
@@ -218,13 +217,12 @@ namespace Forguncy.CustomMenu
                                 {
                                     itemInfo.Text = row[bindingTreeLevelInfo.NameColumn]?.ToString();
                                     itemInfo.Value = value;
-                                    var pID = value;
                                     if (bindingTreeLevelInfo.SubBindingTreeLevelInfo != null)
                                     {
                                         // The child level gets this node's path as its tag, for
                                         // example "_A" for value A at the top, and then "_A_B" one
                                         // level further down.
-                                        var subItems = GetItemsInfoForBindingInFixLevelMode(bindingTreeLevelInfo.SubBindingTreeLevelInfo, pID, tag + "_" + value?.ToString());
+                                        var subItems = GetItemsInfoForBindingInFixLevelMode(bindingTreeLevelInfo.SubBindingTreeLevelInfo, value, tag + "_" + value?.ToString());
                                         if (subItems != null && subItems.Count > 0)
                                         {
                                             itemInfo.SubItems.AddRange(subItems);

@@ -108,7 +108,7 @@ namespace Forguncy.CustomMenu
             get
             {
                 // Despite its name, this is true only for the desktop menu kind.
-                return _editorKind == EditorKind.Menu ? true : false;
+                return _editorKind == EditorKind.Menu;
             }
         }
 

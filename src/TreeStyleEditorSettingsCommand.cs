@@ -27,9 +27,7 @@ namespace Forguncy.CustomMenu
 
             // A missing context or a value of another type gives null, which the view model
             // ignores.
-            var value = dataContext?.Value as LevelStyle;
-
-            view.ViewModel.Model = value;
+            view.ViewModel.Model = dataContext?.Value as LevelStyle;
             dialog.DialogControl = view;
             dialog.SizeToContent = SizeToContent.WidthAndHeight;
             // Writes back only on confirmation, and only when there is a context to write into.
